@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// This class declares no members, so attaching it adds no behaviour.
+/// </summary>
+public class OuyaInputTester : MonoBehaviour
+{
+   
+}
