@@ -25,6 +25,7 @@ public class ControlsButton : MonoBehaviour
 
     private void Awake()
     {
+        ControlsLayout.DoLayoutEvent += new ControlsLayout.DoLayout(this.OnDoLayout);
     }
 
     private void Start()

@@ -221,7 +221,8 @@ public class GameProgress
 	{
 		m_score = score;
 		
-        if (SteamManager.Initialized)
+        // The upload waits until SteamHighscore has started and made its callback.
+        if (SteamManager.Initialized && SteamHighscore.scoreuploadCall != null)
         {
             Steamworks.SteamAPICall_t ret = Steamworks.SteamUserStats.UploadLeaderboardScore(SteamHighscore.Board, 
                                              Steamworks.ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate, (int)score, null, 0);

@@ -1,0 +1,7 @@
+public enum SwipeDirection
+{
+    LEFT,
+    RIGHT,
+    UP,
+    DOWN
+}

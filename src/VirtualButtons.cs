@@ -1,0 +1,12 @@
+/// <summary>
+/// The on-screen touch buttons.
+/// </summary>
+public enum VirtualButtons
+{
+    FIRE,
+    SODA,
+    GUM,
+    JUMP,
+    LEFT,
+    RIGHT
+}
