@@ -911,7 +911,6 @@ public class MenuManager : MonoBehaviour, DPadListener
         {
             m_background.SetActive(false);
             CurrentState = MenuState.GAME;
-            Game.GetGame().GetCurrentLevel().ToggleEscapeKey();
             // Hands input back to the level after resuming.
             Game.GetGame().MyController.SetListener(Game.GetGame().GetCurrentLevel());
         }
