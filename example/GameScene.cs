@@ -84,6 +84,17 @@ public class GameScene
         return button;
     }
 
+    private static void Pair(GameObject first, GameObject second)
+    {
+        ControlsButton a = first.GetComponent<ControlsButton>();
+        ControlsButton b = second.GetComponent<ControlsButton>();
+        a.m_associated = b.m_associated = true;
+        a.m_associatedkey = b.m_button;
+        a.m_associatedbuttontext = b.m_buttontext;
+        b.m_associatedkey = a.m_button;
+        b.m_associatedbuttontext = a.m_buttontext;
+    }
+
     private static GameObject[] Objects(params GameObject[] objects)
     {
         return objects;
@@ -164,6 +175,9 @@ public class GameScene
             controlsButton.m_buttontext = Label("Controls." + key + ".Binding", button, string.Empty);
             controlsbuttons.Add(button);
         }
+        // The two halves of each axis are bound together.
+        Pair(controlsbuttons[(int)DPadKey.KEY_LEFT], controlsbuttons[(int)DPadKey.KEY_RIGHT]);
+        Pair(controlsbuttons[(int)DPadKey.KEY_LOOKDOWN], controlsbuttons[(int)DPadKey.KEY_LOOKUP]);
         GameObject save = Button("Controls.Save", controls, -200, -300, "Save", null, null);
         save.GetComponent<UIButtonMessage>().target = layoutObject;
         Layout.m_resetbutton = Button("Controls.Reset", controls, 0, -300, "Reset", null, null);

@@ -28,14 +28,76 @@ public class KeyPicker : MonoBehaviour
 
     private string m_checkforAxisup = "not set";
 
+    private bool m_released;
+
     public GameObject m_activbutton;
 
     public static event KeyPicker.KeyFound KeyFoundEvent;
 
     public static event KeyPicker.AxisFound AxisFoundEvent;
 
+    /// <summary>
+    /// The joystick axes of the game's input settings that a search listens to.
+    /// </summary>
+    private static readonly string[] AXES = new string[] { "Horizontal", "Vertical", "Axis 3", "Axis 4", "Axis 5", "Axis 6" };
+
     private void OnEnable()
     {
+    }
+
+    private void Update()
+    {
+        if (this.m_bshouldsearch)
+        {
+            // The first key down or axis past ±0.5 ends the search. An input that another action
+            // holds is swapped with this button's binding.
+            DPadKey searching = this.m_activbutton.GetComponent<ControlsButton>().m_button;
+            this.m_released = false;
+            foreach (KeyCode k in System.Enum.GetValues(typeof(KeyCode)))
+            {
+                if (k != KeyCode.None && Input.GetKeyDown(k))
+                {
+                    DPadKey holder = ControlsLayout.GetDpadKey(k);
+                    if (holder != DPadKey.KEY_MAX && holder != searching)
+                    {
+                        this.FlipKeys(k);
+                    }
+                    else
+                    {
+                        this.FinishSearch(k);
+                    }
+                    return;
+                }
+            }
+            foreach (string axisname in KeyPicker.AXES)
+            {
+                if (Mathf.Abs(Input.GetAxis(axisname)) > 0.5f)
+                {
+                    DPadKey holder = ControlsLayout.GetDpadKey(axisname);
+                    if (holder != DPadKey.KEY_MAX && holder != searching)
+                    {
+                        this.FlipAxis(axisname);
+                    }
+                    else
+                    {
+                        this.FinishSearch(axisname);
+                    }
+                    return;
+                }
+            }
+        }
+        else if (this.m_bcheckforup)
+        {
+            // The menu gets its state back a frame after the picked input is released, so the
+            // release itself does not reach the menu.
+            bool released = !Input.GetKey(this.m_checkforup) && Mathf.Abs(Input.GetAxis(this.m_checkforAxisup)) <= 0.5f;
+            if (released && this.m_released)
+            {
+                this.m_bcheckforup = false;
+                Game.GetGame().GetMenu().CurrentState = this.m_currentmenu;
+            }
+            this.m_released = released;
+        }
     }
 
     public void StartSearch(KeyCode c)

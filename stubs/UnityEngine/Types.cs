@@ -150,6 +150,11 @@ namespace UnityEngine
             return Math.Min(a, b);
         }
 
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+
         public static float Clamp01(float value)
         {
             return Math.Max(0f, Math.Min(1f, value));
