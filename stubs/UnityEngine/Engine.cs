@@ -31,6 +31,10 @@ namespace UnityEngine
         /// <summary>Drops the old scene and its pending work; PlayerPrefs are read again from disk.</summary>
         public static void NewScene()
         {
+            foreach (GameObject go in ms_objects)
+            {
+                go.m_destroyed = true;
+            }
             ms_objects.Clear();
             ms_coroutines.Clear();
             ms_invokeNames.Clear();
