@@ -46,8 +46,8 @@ public class ProgressTests : SceneTest
     [Fact]
     public void AnOldSaveIsMigratedOnceAndABrokenOneSkipped()
     {
-        // Steam stays off while the profile is read, as before SteamHighscore starts.
-        SteamManager.Initialized = false;
+        // As on a fresh start: the profile is read before SteamHighscore has started.
+        SteamHighscore.scoreuploadCall = null;
         Directory.CreateDirectory(m_folder);
         string old = Path.Combine(m_folder, "profiles.sav");
         File.WriteAllText(old, "PROFILE x GAME_PROGRESS 0 0 4 1 42 777 ACHIEVEMENTS 0 LEVEL_PROGRESS 1-1 3 1-2 1 RETRO_LEVELS");

@@ -113,7 +113,8 @@ public class RemapTests : SceneTest
         scene = Controls();
         Assert.Equal(KeyCode.F, ControlsLayout.GetKey(DPadKey.KEY_FIRE));
         Assert.Equal("F", Text(scene, "Controls.KEY_FIRE.Binding"));
-        scene.Click("Controls.Reset");
+        // The buttons redraw on the layout event, before the next frame.
+        scene.Find("Controls.Reset").SendMessage("OnClick");
         Assert.Equal(KeyCode.LeftControl, ControlsLayout.GetKey(DPadKey.KEY_FIRE));
         Assert.Equal("LeftControl", Text(scene, "Controls.KEY_FIRE.Binding"));
     }
