@@ -47,7 +47,6 @@ namespace Steamworks
     public struct LeaderboardFindResult_t
     {
         public SteamLeaderboard_t m_hSteamLeaderboard;
-        public byte m_bLeaderboardFound;
     }
 
     public struct LeaderboardScoresDownloaded_t
@@ -59,14 +58,11 @@ namespace Steamworks
 
     public struct LeaderboardScoreUploaded_t
     {
-        public byte m_bSuccess;
-        public SteamLeaderboard_t m_hSteamLeaderboard;
         public int m_nScore;
     }
 
     public enum ELeaderboardUploadScoreMethod
     {
-        k_ELeaderboardUploadScoreMethodKeepBest = 1,
         k_ELeaderboardUploadScoreMethodForceUpdate = 2
     }
 
@@ -147,7 +143,6 @@ namespace Steamworks
             }
             LeaderboardFindResult_t result = new LeaderboardFindResult_t();
             result.m_hSteamLeaderboard.m_SteamLeaderboard = (ulong)ms_boardNames.IndexOf(pchLeaderboardName) + 1;
-            result.m_bLeaderboardFound = 1;
             return Result(result);
         }
 
@@ -158,15 +153,9 @@ namespace Steamworks
             {
                 return Result(null);
             }
-            ulong user = SteamUser.GetSteamID().m_SteamID;
-            int old;
-            if (eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate || !board.TryGetValue(user, out old) || old < nScore)
-            {
-                board[user] = nScore;
-            }
+            // ForceUpdate: the user's score is replaced.
+            board[SteamUser.GetSteamID().m_SteamID] = nScore;
             LeaderboardScoreUploaded_t result = new LeaderboardScoreUploaded_t();
-            result.m_bSuccess = 1;
-            result.m_hSteamLeaderboard = hSteamLeaderboard;
             result.m_nScore = nScore;
             return Result(result);
         }

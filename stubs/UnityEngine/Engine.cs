@@ -472,8 +472,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1280;
-
-        public static int height = 720;
     }
 
     public static class Application

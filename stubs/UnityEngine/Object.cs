@@ -19,11 +19,6 @@ namespace UnityEngine
             Engine.Destroy(obj);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Engine.Clone(original, null);
-        }
-
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return (T)Engine.Clone(original, parent);
@@ -44,10 +39,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
 
         public GameObject gameObject { get { return this; } }
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {
@@ -304,7 +295,6 @@ namespace UnityEngine
         public Vector3 position
         {
             get { return m_parent == null ? localPosition : m_parent.position + localPosition; }
-            set { localPosition = m_parent == null ? value : value - m_parent.position; }
         }
 
         public int childCount { get { return m_children.Count; } }

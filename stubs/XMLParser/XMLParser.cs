@@ -19,7 +19,7 @@ public class XMLNodeList : List<XMLNode>
 
 /// <summary>
 /// A path alternates child names and indexes ("map>0>tileset"); a last part of "@name" reads an
-/// attribute and "_text" the node's text.
+/// attribute.
 /// </summary>
 public class XMLNode
 {
@@ -48,12 +48,6 @@ public class XMLNode
         return list;
     }
 
-    public XMLNode GetNode(string path)
-    {
-        string[] parts = path.Split('>');
-        return Walk(parts, parts.Length);
-    }
-
     public string GetValue(string path)
     {
         string[] parts = path.Split('>');
@@ -62,10 +56,6 @@ public class XMLNode
         if (node == null)
         {
             return null;
-        }
-        if (last == "_text")
-        {
-            return node.m_node.InnerText;
         }
         XmlAttribute attribute = node.m_node.Attributes == null ? null : node.m_node.Attributes[last.Substring(1)];
         return attribute == null ? null : attribute.Value;
