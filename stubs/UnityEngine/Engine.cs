@@ -252,11 +252,7 @@ namespace UnityEngine
             object[] args = method.GetParameters().Length == 1 ? new object[] { value } : null;
             try
             {
-                object result = method.Invoke(target, args);
-                if (result is IEnumerator && target is MonoBehaviour)
-                {
-                    StartCoroutine((MonoBehaviour)target, (IEnumerator)result);
-                }
+                method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
