@@ -901,8 +901,7 @@ public class MenuManager : MonoBehaviour, DPadListener
                 m_pausecontrolsbutton.SetActive(true);
             }
 
-            // Pause navigation uses this trimmed list, while CloseControlsToPause restores the
-            // full array.
+            // Pause navigation uses this list; CloseControlsToPause builds the same one.
             m_currentbuttons = pb;
             m_currentbutton = 0;
             ChangeActiveButton();
@@ -967,6 +966,10 @@ public class MenuManager : MonoBehaviour, DPadListener
         m_hud.SetActive(true);
         CurrentState = MenuState.GAME_PAUSE;
         m_currentbuttons = m_pausebuttons;
+        if (Game.GetGame().GetCurrentLevel().IsClassicModeLevel())
+        {
+            m_currentbuttons = new GameObject[] {m_pausebuttons[0], m_pausebuttons[1], m_pausebuttons[3]};
+        }
         m_currentbutton = 0;
         ChangeActiveButton();
     }
@@ -1101,6 +1104,7 @@ public class MenuManager : MonoBehaviour, DPadListener
 
     public void BlendingFinished()
     {
+        Intro.SetActive(false);
         Game.GetGame().StartLevel("giana_start", "Start", 0, false);
     }
 

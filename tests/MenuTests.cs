@@ -179,6 +179,20 @@ public class MenuTests : SceneTest
         Assert.False(Shown(scene, "PlayScreen"));
         Assert.False(Shown(scene, "Pause"));
         Assert.Null(Game.GetCurrentLevel());
+
+        // A classic level's pause has no map button, also after coming back from the controls.
+        scene.Key(KeyCode.Space);
+        scene.Key(KeyCode.DownArrow);
+        scene.Key(KeyCode.Space);
+        scene.Wait(0.6f);
+        PlaySelected(scene);
+        scene.Key(KeyCode.Escape);
+        scene.Key(KeyCode.DownArrow);
+        scene.Key(KeyCode.Space);
+        scene.Key(KeyCode.Space);
+        scene.Key(KeyCode.DownArrow);
+        scene.Key(KeyCode.DownArrow);
+        Assert.Equal("Pause.MainMenu", Selected(scene));
     }
 
     [Fact]
@@ -214,6 +228,14 @@ public class MenuTests : SceneTest
         Assert.Equal("Level 1-3", Text(scene, "LevelStart.Id"));
         Assert.Equal("level_1_3", Game.GetCurrentLevel().m_name);
         Assert.Equal(GameProgress.LevelStatus.LEVEL_PERFECT, Game.GetGameProgress().CheckLevelStatus("1-2"));
+
+        // The second world goes on from 2-1 to 2-2.
+        Game.StartLevel("level_2_1", "2-1");
+        scene.Wait(3.5f);
+        Complete(scene, Game.GameTaskParam.LEVEL_FINISHED, 0);
+        scene.Wait(5f);
+        scene.Key(KeyCode.Space);
+        Assert.Equal("level_2_2", Game.GetCurrentLevel().m_name);
     }
 
     private static void Complete(GameScene scene, Game.GameTaskParam result, int score)
@@ -336,6 +358,7 @@ public class MenuTests : SceneTest
         Assert.Equal("giana_start", Game.GetCurrentLevel().m_name);
         Assert.Equal("Level Start", Text(scene, "LevelStart.Id"));
         Assert.False(Game.m_firstGameStart);
+        Assert.False(Shown(scene, "Intro"));
 
         scene.Wait(3.5f);
         scene.Menu.StartOutro();
