@@ -311,6 +311,7 @@ public class Profile
                     if ((PlayerPrefs.GetString(key.ToString(), string.Empty) != string.Empty))
                     {
                         m_controlleraxis[key] = PlayerPrefs.GetString(key.ToString(), string.Empty);
+                        m_controllerbuttons.Remove(key);
                     }
                
 

@@ -33,6 +33,7 @@ public class ProgressTests : SceneTest
         Assert.Equal(999u, progress.GetScore());
         Assert.Equal(KeyCode.Z, ControlsLayout.GetKey(DPadKey.KEY_JUMP));
         Assert.Equal("Horizontal", ControlsLayout.GetAxis(DPadKey.KEY_RIGHT));
+        Assert.Equal(ControlType.AXIS, ControlsLayout.GetControlType(DPadKey.KEY_RIGHT));
         Assert.Equal(1f, WorldMap.GetCurrentPosition().x);
 
         // Z now jumps, and the map opens on the saved level.
