@@ -106,6 +106,7 @@ public class KeyPicker : MonoBehaviour
         this.m_currentmenu = Game.GetGame().GetMenu().CurrentState;
         Game.GetGame().GetMenu().CurrentState = MenuState.CHOSING_CONTROLLER;
         this.m_current = c;
+        this.m_currentaxis = null;
         this.m_bshouldsearch = true;
         foreach (WobblingButton wobblingButton in ControlsButton.Wobblers)
         {
@@ -127,8 +128,11 @@ public class KeyPicker : MonoBehaviour
 
     public void CancelSearch()
     {
-        // Cancelling finishes with the old key, so listeners rebind the same value. Note that this
-        // always uses the key path, even for an axis search.
+        // Cancelling finishes with the old key or axis, so listeners rebind the same value.
+        if (this.m_currentaxis != null)
+        {
+            this.FinishSearch(this.m_currentaxis);
+        }
         this.FinishSearch(this.m_current);
     }
 

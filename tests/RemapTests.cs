@@ -98,6 +98,14 @@ public class RemapTests : SceneTest
         Engine.SetAxis("Vertical", 0f);
         scene.Step();
         Assert.Equal("Controls.KEY_LOOKDOWN", Selected(scene));
+
+        // Cancel keeps the axis.
+        scene.Key(KeyCode.Space);
+        scene.Click("Controls.Cancel");
+        scene.Step();
+        Assert.Equal(ControlType.AXIS, ControlsLayout.GetControlType(DPadKey.KEY_LOOKDOWN));
+        Assert.Equal("Vertical", ControlsLayout.GetAxis(DPadKey.KEY_LOOKDOWN));
+        Assert.Equal("Vertical", Text(scene, "Controls.KEY_LOOKDOWN.Binding"));
     }
 
     [Fact]
