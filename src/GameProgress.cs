@@ -146,7 +146,6 @@ public class GameProgress
 		m_score = 0;
 		m_achievementsManager.ResetAchievements();
 		m_profileEmpty = true;
-		m_retroLevels.Clear();
 		Game.GetGame().SaveProfileData();
 	}
 	

@@ -52,7 +52,7 @@ public class ProgressTests : SceneTest
         Directory.CreateDirectory(m_folder);
         string old = Path.Combine(m_folder, "profiles.sav");
         File.WriteAllText(old, "PROFILE x GAME_PROGRESS 0 0 4 1 42 777 ACHIEVEMENTS 0 LEVEL_PROGRESS 1-1 3 1-2 1 RETRO_LEVELS");
-        Scene();
+        GameScene scene = Scene();
         GameProgress progress = Game.GetGameProgress();
         Assert.Equal(4, progress.GetLives());
         Assert.True(progress.IsPunk());
@@ -60,6 +60,13 @@ public class ProgressTests : SceneTest
         Assert.Equal(777u, progress.GetScore());
         Assert.Equal(GameProgress.LevelStatus.LEVEL_PERFECT, progress.CheckLevelStatus("1-1"));
         Assert.Equal(GameProgress.LevelStatus.LEVEL_UNLOCKED, progress.CheckLevelStatus("1-2"));
+        // The classic levels are there on the run that migrated.
+        scene.Key(KeyCode.Space);
+        scene.Key(KeyCode.DownArrow);
+        scene.Key(KeyCode.Space);
+        scene.Wait(0.6f);
+        PlaySelected(scene);
+        Assert.Equal("classicmode01", Game.GetCurrentLevel().m_name);
         progress.SetLives(2);
         Engine.Quit();
 
