@@ -15,7 +15,6 @@ public class GameScene
     public Controls Controls;
     public ControlsLayout Layout;
     public GameObject Hud;
-    public GameObject ControlsScreen;
     public GameObject Shop;
     public ItunesLabel ItunesLabel;
     public SteamHighscore Highscore;
@@ -123,7 +122,7 @@ public class GameScene
         GameObject play = menu.m_playscreen = Screen("PlayScreen", false);
         GameObject options = menu.m_optionscreen = Screen("Options", false);
         GameObject credits = menu.m_creditsscreen = Screen("Credits", false);
-        GameObject controls = ControlsScreen = Screen("ControlsScreen", false);
+        GameObject controls = Screen("ControlsScreen", false);
         GameObject retro = menu.m_retroscreen = Screen("ClassicLevels", false);
         GameObject levelstart = menu.m_levelstart = Screen("LevelStart", false);
         GameObject complete = menu.m_levelcomplete = Screen("LevelComplete", false);

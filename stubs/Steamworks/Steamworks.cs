@@ -51,7 +51,6 @@ namespace Steamworks
 
     public struct LeaderboardScoresDownloaded_t
     {
-        public SteamLeaderboard_t m_hSteamLeaderboard;
         public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
         public int m_cEntryCount;
     }
@@ -168,7 +167,7 @@ namespace Steamworks
             {
                 return Result(null);
             }
-            return Downloaded(hSteamLeaderboard, ranked.FindAll(delegate(LeaderboardEntry_t e) { return e.m_nGlobalRank >= nRangeStart && e.m_nGlobalRank <= nRangeEnd; }));
+            return Downloaded(ranked.FindAll(delegate(LeaderboardEntry_t e) { return e.m_nGlobalRank >= nRangeStart && e.m_nGlobalRank <= nRangeEnd; }));
         }
 
         public static SteamAPICall_t DownloadLeaderboardEntriesForUsers(SteamLeaderboard_t hSteamLeaderboard, CSteamID[] prgUsers, int cUsers)
@@ -179,7 +178,7 @@ namespace Steamworks
                 return Result(null);
             }
             List<CSteamID> users = new List<CSteamID>(prgUsers).GetRange(0, cUsers);
-            return Downloaded(hSteamLeaderboard, ranked.FindAll(delegate(LeaderboardEntry_t e) { return users.Contains(e.m_steamIDUser); }));
+            return Downloaded(ranked.FindAll(delegate(LeaderboardEntry_t e) { return users.Contains(e.m_steamIDUser); }));
         }
 
         public static bool GetDownloadedLeaderboardEntry(SteamLeaderboardEntries_t hSteamLeaderboardEntries, int index, out LeaderboardEntry_t pLeaderboardEntry, int[] pDetails, int cDetailsMax)
@@ -221,11 +220,10 @@ namespace Steamworks
             return entries;
         }
 
-        private static SteamAPICall_t Downloaded(SteamLeaderboard_t handle, List<LeaderboardEntry_t> entries)
+        private static SteamAPICall_t Downloaded(List<LeaderboardEntry_t> entries)
         {
             ms_downloads.Add(entries);
             LeaderboardScoresDownloaded_t result = new LeaderboardScoresDownloaded_t();
-            result.m_hSteamLeaderboard = handle;
             result.m_hSteamLeaderboardEntries.m_SteamLeaderboardEntries = (ulong)ms_downloads.Count;
             result.m_cEntryCount = entries.Count;
             return Result(result);

@@ -361,11 +361,7 @@ namespace UnityEngine
         /// <summary>A copy of a GameObject with its children and its scripts' fields.</summary>
         internal static Object Clone(Object original, Transform parent)
         {
-            GameObject source = original as GameObject;
-            if (source == null)
-            {
-                return original;
-            }
+            GameObject source = (GameObject)original;
             GameObject copy = new GameObject(source.name);
             copy.transform.parent = parent;
             copy.transform.localPosition = source.transform.localPosition;
@@ -453,13 +449,6 @@ namespace UnityEngine
             {
                 string c = ((char)(int)key).ToString();
                 return GetKey(KeyCode.LeftShift) || GetKey(KeyCode.RightShift) ? c.ToUpperInvariant() : c;
-            }
-            switch (key)
-            {
-                case KeyCode.Return:
-                    return "\n";
-                case KeyCode.Backspace:
-                    return "\b";
             }
             return string.Empty;
         }
