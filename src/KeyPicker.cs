@@ -132,6 +132,7 @@ public class KeyPicker : MonoBehaviour
         if (this.m_currentaxis != null)
         {
             this.FinishSearch(this.m_currentaxis);
+            return;
         }
         this.FinishSearch(this.m_current);
     }
