@@ -181,10 +181,7 @@ public class MenuTests : SceneTest
         Assert.Null(Game.GetCurrentLevel());
 
         // A classic level's pause has no map button, also after coming back from the controls.
-        scene.Key(KeyCode.Space);
-        scene.Key(KeyCode.DownArrow);
-        scene.Key(KeyCode.Space);
-        scene.Wait(0.6f);
+        ToClassicList(scene);
         PlaySelected(scene);
         scene.Key(KeyCode.Escape);
         scene.Key(KeyCode.DownArrow);

@@ -61,10 +61,7 @@ public class ProgressTests : SceneTest
         Assert.Equal(GameProgress.LevelStatus.LEVEL_PERFECT, progress.CheckLevelStatus("1-1"));
         Assert.Equal(GameProgress.LevelStatus.LEVEL_UNLOCKED, progress.CheckLevelStatus("1-2"));
         // The classic levels are there on the run that migrated.
-        scene.Key(KeyCode.Space);
-        scene.Key(KeyCode.DownArrow);
-        scene.Key(KeyCode.Space);
-        scene.Wait(0.6f);
+        ToClassicList(scene);
         PlaySelected(scene);
         Assert.Equal("classicmode01", Game.GetCurrentLevel().m_name);
         progress.SetLives(2);

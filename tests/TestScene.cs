@@ -44,6 +44,15 @@ public abstract class SceneTest : IDisposable
         scene.Key(KeyCode.Space);
     }
 
+    /// <summary>Play, then classic levels, from the main menu: the classic list.</summary>
+    protected static void ToClassicList(GameScene scene)
+    {
+        scene.Key(KeyCode.Space);
+        scene.Key(KeyCode.DownArrow);
+        scene.Key(KeyCode.Space);
+        scene.Wait(0.6f);
+    }
+
     /// <summary>Jump on the map's selected level, then past the level start screen.</summary>
     protected static void PlaySelected(GameScene scene)
     {
