@@ -18,8 +18,8 @@ public class ControlsButton : MonoBehaviour
     public bool m_associated;
 
     /// <summary>
-    /// Static list that is shared by all buttons and never cleared, so entries outlive their
-    /// scenes. An entry is null when the object has no WobblingButton.
+    /// Static list that is shared by all buttons; a button takes its entry out when destroyed. An
+    /// entry is null when the object has no WobblingButton.
     /// </summary>
     public static List<WobblingButton> Wobblers = new List<WobblingButton>();
 
@@ -31,6 +31,12 @@ public class ControlsButton : MonoBehaviour
     private void Start()
     {
         ControlsButton.Wobblers.Add(base.gameObject.GetComponent<WobblingButton>());
+    }
+
+    private void OnDestroy()
+    {
+        ControlsButton.Wobblers.Remove(base.gameObject.GetComponent<WobblingButton>());
+        ControlsLayout.DoLayoutEvent -= new ControlsLayout.DoLayout(this.OnDoLayout);
     }
 
     private void Update()
@@ -60,11 +66,10 @@ public class ControlsButton : MonoBehaviour
             // must be removed there, or a later pick would also reach this button.
             KeyPicker.KeyFoundEvent += new KeyPicker.KeyFound(this.OnKeyPicked);
             KeyPicker.AxisFoundEvent += new KeyPicker.AxisFound(this.OnAxisPicked);
-            // An unbound (NONE) action starts a key search. GetKey here throws if the action has
-            // no key entry.
+            // An unbound (NONE) action starts a key search with no old key.
             if (ControlsLayout.GetControlType(this.m_button) == ControlType.KEY || ControlsLayout.GetControlType(this.m_button) == ControlType.NONE)
             {
-                ControlsLayout.Keypicker.StartSearch(ControlsLayout.GetKey(this.m_button));
+                ControlsLayout.Keypicker.StartSearch(ControlsLayout.GetControlType(this.m_button) == ControlType.KEY ? ControlsLayout.GetKey(this.m_button) : KeyCode.None);
             }
             else if (ControlsLayout.GetControlType(this.m_button) == ControlType.AXIS)
             {

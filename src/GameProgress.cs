@@ -198,11 +198,10 @@ public class GameProgress
 					if(toUnlock)
 					{
 						tempLvl = levelGroupId + "-"+ "10";
-						// The indexer runs before the ContainsKey test below, so a missing "N-10"
-						// throws instead of being skipped.
-						if(m_levelProgress[tempLvl] == LevelStatus.LEVEL_LOCKED)
+						// The ContainsKey test runs first, so a missing "N-10" is skipped.
+						if(m_levelProgress.ContainsKey(tempLvl))
 							if(levelId != tempLvl)
-								if(m_levelProgress.ContainsKey(tempLvl))
+								if(m_levelProgress[tempLvl] == LevelStatus.LEVEL_LOCKED)
 						{
 							m_levelProgress[tempLvl] = LevelStatus.LEVEL_UNLOCKED;
 						}

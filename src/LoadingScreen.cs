@@ -26,8 +26,8 @@ public class LoadingScreen : MonoBehaviour
         MenuManager.LoadingScreenShown = true;
         LoadingScreen.AnimationComplete = false;
         LoadingScreen.ms_instance.gameObject.SetActive(true);
-        // Each Show starts a new timer. An earlier timer still running can hide a later showing
-        // early.
+        // Each Show starts a new timer, after stopping an earlier one that would hide it early.
+        LoadingScreen.ms_instance.StopAllCoroutines();
         LoadingScreen.ms_instance.StartCoroutine(LoadingScreen.ms_instance.StartTimer());
     }
 

@@ -223,7 +223,7 @@ public class MenuManager : MonoBehaviour, DPadListener
 
         FillRetroLevels();
 
-        m_retrocolour = new Color(255.0f, 160.0f, 0.0f);
+        m_retrocolour = new Color(1.0f, 160.0f / 255.0f, 0.0f);
     }
 
     private void OnDisable()
@@ -233,6 +233,7 @@ public class MenuManager : MonoBehaviour, DPadListener
         m_whitefont.replacement = null;
         m_retrofont.replacement = null;
         m_outlinefont.replacement = null;
+        m_whiteingamefont.replacement = null;
         m_ingame.replacement = null;
         m_menuone.replacement = null;
         m_menutwo.replacement = null;
@@ -818,7 +819,7 @@ public class MenuManager : MonoBehaviour, DPadListener
     public void ChangeToQuattsSecond()
     {
         CurrentState = MenuState.QUATTS;
-        m_currentbuttons = m_quattsbuttons;
+        m_currentbuttons = m_quattssecondbuttons;
         m_currentbutton = 0;
         ChangeActiveButton();
     }
@@ -933,7 +934,7 @@ public class MenuManager : MonoBehaviour, DPadListener
     public void GoFromPauseToMainMenu()
     {
         // Clears hover on the current pause button before leaving the pause screen.
-        m_pausebuttons[m_currentbutton].BroadcastMessage("Hover", false, SendMessageOptions.DontRequireReceiver);
+        m_currentbuttons[m_currentbutton].BroadcastMessage("Hover", false, SendMessageOptions.DontRequireReceiver);
         LoadingScreen.Show();
         Game.GetGame().GoToPlayScreen();
         GoToPlay();

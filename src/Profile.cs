@@ -229,7 +229,7 @@ public class Profile
 
                 bool levelpackEnable = false;
                 levelpackEnable = (PlayerPrefs.GetInt("LevelPack" + (i+1).ToString(), 0) == 1);
-                m_levelpacks.Add(i + 1, levelpackEnable);
+                m_levelpacks[i + 1] = levelpackEnable;
         }
 
         // Missing keys read as 0, so a first run places the world map at (0,0).
@@ -655,6 +655,7 @@ public class Profile
 
             StreamReader r = new StreamReader(filename, true);
             string restoredpath = r.ReadToEnd();
+            r.Close();
             string gameprogres = restoredpath.Between("GAME_PROGRESS", "ACHIEVEMENTS");
 
             // The text between the markers is split on single spaces. Fields 3 to 6 are lives,

@@ -289,7 +289,7 @@ public class MenuTests : SceneTest
         }
         GameObject picked = scene.Menu.m_currentbuttons[scene.Menu.m_currentbutton];
         Assert.Equal("Level  07", picked.GetComponentInChildren<UILabel>().text);
-        Assert.Equal(255f, picked.GetComponentInChildren<UILabel>().color.r);
+        Assert.Equal(160f / 255f, picked.GetComponentInChildren<UILabel>().color.g);
         Assert.Equal(7 * 93.5f - 17.5f, scene.Menu.m_retrogridpanel.transform.localPosition.y);
 
         scene.Key(KeyCode.Space);

@@ -35,6 +35,9 @@ public class ProgressTests : SceneTest
         Assert.Equal("Horizontal", ControlsLayout.GetAxis(DPadKey.KEY_RIGHT));
         Assert.Equal(ControlType.AXIS, ControlsLayout.GetControlType(DPadKey.KEY_RIGHT));
         Assert.Equal(1f, WorldMap.GetCurrentPosition().x);
+        // A second read keeps them.
+        Game.GetCurrentProfile().Read();
+        Assert.Equal(KeyCode.Z, ControlsLayout.GetKey(DPadKey.KEY_JUMP));
 
         // Z now jumps, and the map opens on the saved level.
         scene.Key(KeyCode.Z);

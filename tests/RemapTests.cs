@@ -66,6 +66,12 @@ public class RemapTests : SceneTest
         Assert.Equal(KeyCode.X, ControlsLayout.GetKey(DPadKey.KEY_JUMP));
         Assert.Equal(MenuState.OPTIONS_CONTROL, scene.Menu.CurrentState);
         Assert.True(scene.Layout.m_resetbutton.activeSelf);
+
+        // An action with no binding starts a key search too.
+        ControlsLayout.GetKeys().Remove(DPadKey.KEY_SODA);
+        scene.Click("Controls.KEY_SODA");
+        Pick(scene, KeyCode.V);
+        Assert.Equal(KeyCode.V, ControlsLayout.GetKey(DPadKey.KEY_SODA));
     }
 
     [Fact]

@@ -28,11 +28,12 @@ namespace UnityEngine
 
         public static int frameCount { get; private set; }
 
-        /// <summary>Drops the old scene and its pending work; PlayerPrefs are read again from disk.</summary>
+        /// <summary>Destroys the old scene and drops its pending work; PlayerPrefs are read again from disk.</summary>
         public static void NewScene()
         {
             foreach (GameObject go in ms_objects)
             {
+                CallOnDestroy(go);
                 go.m_destroyed = true;
             }
             ms_objects.Clear();
@@ -103,6 +104,10 @@ namespace UnityEngine
             }
             foreach (Coroutine c in ms_coroutines.ToArray())
             {
+                if (!ms_coroutines.Contains(c))
+                {
+                    continue;
+                }
                 if (!c.m_owner.gameObject.activeInHierarchy)
                 {
                     ms_coroutines.Remove(c);
@@ -308,6 +313,22 @@ namespace UnityEngine
             return c;
         }
 
+        private static void CallOnDestroy(GameObject go)
+        {
+            foreach (Component c in go.m_components.ToArray())
+            {
+                if (c is Behaviour && ((Behaviour)c).m_awoken)
+                {
+                    Call(c, "OnDestroy", null, false);
+                }
+            }
+        }
+
+        internal static void StopAllCoroutines(MonoBehaviour owner)
+        {
+            ms_coroutines.RemoveAll(delegate(Coroutine c) { return c.m_owner == owner; });
+        }
+
         private static void Advance(Coroutine c)
         {
             if (!c.m_routine.MoveNext())
@@ -339,13 +360,7 @@ namespace UnityEngine
                 {
                     Destroy(child.gameObject);
                 }
-                foreach (Component c in go.m_components.ToArray())
-                {
-                    if (c is Behaviour && ((Behaviour)c).m_awoken)
-                    {
-                        Call(c, "OnDestroy", null, false);
-                    }
-                }
+                CallOnDestroy(go);
                 go.transform.parent = null;
                 go.m_destroyed = true;
                 ms_objects.Remove(go);

@@ -244,6 +244,11 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
 
+        public void StopAllCoroutines()
+        {
+            Engine.StopAllCoroutines(this);
+        }
+
         public void Invoke(string methodName, float time)
         {
             Engine.Invoke(this, methodName, time);
