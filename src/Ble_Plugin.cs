@@ -278,8 +278,7 @@ public class Ble_Plugin : MonoBehaviour
         // This acts only on resume (pause is false) and only while btenabled is false.
         if (!pause && !btenabled) {
             if (!base.enabled) {
-                // 3 is SCAN_ERROR_NO_BT.
-                int result = 3;
+                int result = (int)disconnectReason.SCAN_ERROR_NO_BT;
                 if (b_Loggin) {
                     Debug.Log("Ble_Plugin.cs: user decided not to turn on Bluetooth. Firing Event: BleDeviceScanEvent(" + base.enabled + "," + result.ToString() + ")");
                 }

@@ -75,13 +75,13 @@ public class CollisionHandler
 	public void SetCollisionTileCollType(int nX, int nY, byte collType)
 	{
 		// Keeps the low 24 bits, so the flip and tile index survive.
-		m_collisionMap[nX, nY] = ((int)collType << 24) | (m_collisionMap[nX, nY] & 0xFFFFFF);
+		m_collisionMap[nX, nY] = (collType << COLL_SHIFT) | (m_collisionMap[nX, nY] & 0xFFFFFF);
 	}
 
 	public void SetCollisionTileFlip(int nX, int nY, byte flipType)
 	{
-		// 2134900735 is 0x7F3FFFFF, which clears only the two flip bits.
-		m_collisionMap[nX, nY] = ((int)flipType << 22) | (m_collisionMap[nX, nY] & 2134900735);
+		// Clears only the two flip bits.
+		m_collisionMap[nX, nY] = (flipType << FLIP_SHIFT) | (m_collisionMap[nX, nY] & (COLL_MASK | TILE_MASK));
 	}
 
 	public void SetCollisionCollType32(int nX, int nY, byte collType)
@@ -107,25 +107,25 @@ public class CollisionHandler
 			return 0;
 		}
 		// A nonzero collision type overrides the per-pixel data.
-		if ((tileData & 0x7F000000) != 0)
+		if ((tileData & COLL_MASK) != 0)
 		{
-			return tileData >> 24;
+			return tileData >> COLL_SHIFT;
 		}
 		// A tile index holds a column in its low 5 bits and a row above them, so index 37 is
 		// column 5, row 1.
-		int tileX = tileData & 0x003FFFFF & 0x1F;
-		int tileY = (tileData & 0x3FFFFF) >> 5;
-		int flip = (tileData & 0xC00000) >> 22;
-		if (flip == 0)
+		int tileX = tileData & TILE_MASK & 0x1F;
+		int tileY = (tileData & TILE_MASK) >> 5;
+		int flip = (tileData & FLIP_MASK) >> FLIP_SHIFT;
+		if (flip == FLIP_NONE)
 		{
 			return m_collisionData[(tileX << 5) + (nX & 0x1F), (tileY << 5) + (nY & 0x1F)];
 		}
 		// Flips mirror the offset within the tile to 31 minus the offset.
-		if ((flip & 1) != 0 && (flip & 2) != 0)
+		if ((flip & FLIP_HORIZONTAL) != 0 && (flip & FLIP_VERTICAL) != 0)
 		{
 			return m_collisionData[(tileX << 5) + (31 - (nX & 0x1F)), (tileY << 5) + (31 - (nY & 0x1F))];
 		}
-		if ((flip & 1) != 0)
+		if ((flip & FLIP_HORIZONTAL) != 0)
 		{
 			return m_collisionData[(tileX << 5) + (31 - (nX & 0x1F)), (tileY << 5) + (nY & 0x1F)];
 		}
