@@ -81,16 +81,15 @@ public class Controls : MonoBehaviour
 
     public void Save()
     {
-        int num = 0;
         Dictionary<VirtualButtons, Vector2> dictionary = new Dictionary<VirtualButtons, Vector2>();
         // Only index 0 of each sprite array is saved, so the other copies are expected to share
         // its position. SetControls writes the same position to all of them.
-        dictionary[VirtualButtons.FIRE] = this.ViewportFromLocalPosition(this.m_firesprite[num].transform.localPosition);
-        dictionary[VirtualButtons.SODA] = this.ViewportFromLocalPosition(this.m_sodasprite[num].transform.localPosition);
-        dictionary[VirtualButtons.GUM] = this.ViewportFromLocalPosition(this.m_gumsprite[num].transform.localPosition);
-        dictionary[VirtualButtons.JUMP] = this.ViewportFromLocalPosition(this.m_jumpsprite[num].transform.localPosition);
-        dictionary[VirtualButtons.LEFT] = this.ViewportFromLocalPosition(this.m_leftsprite[num].transform.localPosition);
-        dictionary[VirtualButtons.RIGHT] = this.ViewportFromLocalPosition(this.m_rightsprite[num].transform.localPosition);
+        dictionary[VirtualButtons.FIRE] = this.ViewportFromLocalPosition(this.m_firesprite[0].transform.localPosition);
+        dictionary[VirtualButtons.SODA] = this.ViewportFromLocalPosition(this.m_sodasprite[0].transform.localPosition);
+        dictionary[VirtualButtons.GUM] = this.ViewportFromLocalPosition(this.m_gumsprite[0].transform.localPosition);
+        dictionary[VirtualButtons.JUMP] = this.ViewportFromLocalPosition(this.m_jumpsprite[0].transform.localPosition);
+        dictionary[VirtualButtons.LEFT] = this.ViewportFromLocalPosition(this.m_leftsprite[0].transform.localPosition);
+        dictionary[VirtualButtons.RIGHT] = this.ViewportFromLocalPosition(this.m_rightsprite[0].transform.localPosition);
         Game.GetGame().GetCurrentProfile().SetTouchControls(dictionary);
     }
 

@@ -246,7 +246,7 @@ public class GameProgress
 	 
 	 public void UpdateBlueDiamondCount(uint howMany)
 	 {
-		m_numDiamonds += (uint)howMany;
+		m_numDiamonds += howMany;
 		// One bonus life per 100 diamonds, e.g. 95 + 7 gives 102, then a life and 2 left; a single
 		// add of 200 or more still grants only one life.
 		if(m_numDiamonds >= 100)

@@ -158,8 +158,8 @@ public class Profile
         PlayerPrefs.SetInt("DidRestoreOldProfile", m_didrestoreoldprofile ? 1 : 0);
 
         PlayerPrefs.SetInt("Init", 1);
-        PlayerPrefs.SetInt("PurchasedLvlPack1", (int)m_purchasedPlayerPack1);
-        PlayerPrefs.SetInt("classiccontrols", (int)(m_isClassicControl ? 1 : 0));
+        PlayerPrefs.SetInt("PurchasedLvlPack1", m_purchasedPlayerPack1);
+        PlayerPrefs.SetInt("classiccontrols", m_isClassicControl ? 1 : 0);
 
         PlayerPrefs.SetInt("WorldX", (int)(WorldMap.GetCurrentPosition().x));
         PlayerPrefs.SetInt("WorldY", (int)(WorldMap.GetCurrentPosition().y));
@@ -227,8 +227,7 @@ public class Profile
         for(int i = 0; i < NUM_LEVEL_PACKS; i++)
         {
 
-                bool levelpackEnable = false;
-                levelpackEnable = (PlayerPrefs.GetInt("LevelPack" + (i+1).ToString(), 0) == 1);
+                bool levelpackEnable = (PlayerPrefs.GetInt("LevelPack" + (i+1).ToString(), 0) == 1);
                 m_levelpacks[i + 1] = levelpackEnable;
         }
 
@@ -350,10 +349,7 @@ public class Profile
     // returns the current profile name
     public string GetName()
     {
-       
-        string b = string.Empty;
-        
-        return b;
+        return string.Empty;
     }
 
     // Sets and gets the sound settings

@@ -79,7 +79,7 @@ public class TileLayerGroup
     {
         for (int n = 0; n < m_animTiles.Count; n++)
         {
-            AnimTile animTile = (AnimTile)m_animTiles[n];
+            AnimTile animTile = m_animTiles[n];
 
             if (animTile.m_vertexIdx == vertextId)
             {
@@ -159,7 +159,7 @@ public class TileLayerGroup
         // so the mesh may swap several times in one frame.
         for (int i = 0; i < m_animTiles.Count; ++i)
         {
-            AnimTile animTile = (AnimTile)m_animTiles[i];
+            AnimTile animTile = m_animTiles[i];
 
             int newTile = 0;
             if (animTile.Update(ref newTile))
@@ -240,7 +240,7 @@ public class TileLayerGroup
     {
         for (int i = 0; i < m_animTiles.Count; ++i)
         {
-            AnimTile animTile = (AnimTile)m_animTiles[i];
+            AnimTile animTile = m_animTiles[i];
 
             int newTile = 0;
             if (animTile.Update(ref newTile))
