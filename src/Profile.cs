@@ -158,7 +158,7 @@ public class Profile
         PlayerPrefs.SetInt("DidRestoreOldProfile", m_didrestoreoldprofile ? 1 : 0);
 
         PlayerPrefs.SetInt("Init", 1);
-        PlayerPrefs.SetInt("PurchasedLvlPack1", m_purchasedPlayerPack1);
+        PlayerPrefs.SetInt("PurchasedLvlPack1", (int)m_purchasedPlayerPack1);
         PlayerPrefs.SetInt("classiccontrols", m_isClassicControl ? 1 : 0);
 
         PlayerPrefs.SetInt("WorldX", (int)(WorldMap.GetCurrentPosition().x));
@@ -227,7 +227,8 @@ public class Profile
         for(int i = 0; i < NUM_LEVEL_PACKS; i++)
         {
 
-                bool levelpackEnable = (PlayerPrefs.GetInt("LevelPack" + (i+1).ToString(), 0) == 1);
+                bool levelpackEnable = false;
+                levelpackEnable = (PlayerPrefs.GetInt("LevelPack" + (i+1).ToString(), 0) == 1);
                 m_levelpacks[i + 1] = levelpackEnable;
         }
 
